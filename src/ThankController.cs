@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+public class ThankController : MonoBehaviour
+{
+    // Use this for initialization
+    void Awake()
+    {
+        transform.FindChild("Esc").GetComponent<Button>().onClick.AddListener(OnSupplyButtonClicked);
+    }
+
+    private void OnSupplyButtonClicked()
+    {
+        DestroyObject(gameObject);
+    }
+}
