@@ -59,7 +59,7 @@ public class GarageBottomController : MonoBehaviour
 
             for (int i = 0; i < 8; i++)
             {
-                GameDefine.AccesoriesType type = (GameDefine.AccesoriesType)(i + 1);
+                GameDefine.AccesoriesType type = (GameDefine.AccesoriesType)i;
                 VehicleAccessoriesController controller = null;
 
                 if (!m_accessories.ContainsKey(type.ToString()))

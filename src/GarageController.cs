@@ -121,7 +121,7 @@ public class GarageController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		string url = "http://203.0.113.10:3017/android/record?user_id="+AppConfig.recordFileName+"&guide="+m_times
+		string url = AppConfig.serverUrl + "/android/record?user_id="+AppConfig.recordFileName+"&guide="+m_times
 			+"&money="+ DataManager.GetInstance().user.money
 			+"&day="+DataManager.GetInstance().user.day
 			+"&copy_id="+DataManager.GetInstance().copy.copyId

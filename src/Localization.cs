@@ -3,7 +3,7 @@ using Config;
 
 public class Localization
 {
-    GameDefine.LocalizationType m_localization = GameDefine.LocalizationType.Chinese;
+    GameDefine.LocalizationType m_localization = GameDefine.LocalizationType.None;
 
     static Localization s_instance = null;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GameSDKForAndroid;
 
 public class MSDKForAndroid : SingletonMono<MSDKForAndroid>
 {
@@ -196,7 +195,7 @@ public class MSDKForAndroid : SingletonMono<MSDKForAndroid>
 
 	private void LoginSuccess(string openId)
 	{
-		WWW www = new WWW("http://203.0.113.10:3017/android/record?user_id=" + Uri.EscapeDataString(openId ?? string.Empty) + "&iphone_id=" + Uri.EscapeDataString(SystemInfo.deviceUniqueIdentifier ?? string.Empty));
+		WWW www = new WWW(AppConfig.serverUrl + "/android/record?user_id=" + Uri.EscapeDataString(openId ?? string.Empty) + "&iphone_id=" + Uri.EscapeDataString(SystemInfo.deviceUniqueIdentifier ?? string.Empty));
 		AppConfig.recordFileName = openId;
 		StopWaiting();
 

@@ -46,7 +46,7 @@ public class PayController : MonoBehaviour {
         if(int.TryParse(result, out code) && code == 1)
         {
             m_getTimes = 0;
-            StartCoroutine(payCheck("http://203.0.113.10:3017/pay/checkPay?token=" +m_token));
+            StartCoroutine(payCheck(AppConfig.serverUrl + "/pay/checkPay?token=" +m_token));
         }
         else
         {
@@ -74,7 +74,7 @@ public class PayController : MonoBehaviour {
         getParams = "sessionId=" + t_jj["sessionId"] + "&sessionType=" + t_jj["sessionType"] + "&openId=" + t_jj["openId"]
         + "&openKey=" + t_jj["openKey"] + "&payToken=" + t_jj["payToken"] + "&pf=" + t_jj["pf"] + "&pfkey=" + t_jj["pfKey"] + "&payItem=" + m_payItem + "&goodSmeta=" + WWW.EscapeURL(m_goodSmeta);
 
-        StartCoroutine(GET("http://203.0.113.10:3017/user/init?" + getParams));
+        StartCoroutine(GET(AppConfig.serverUrl + "/user/init?" + getParams));
 
     }
 
@@ -201,7 +201,7 @@ public class PayController : MonoBehaviour {
         int money = 0;
         Config.ConfigShopItem[] items = ConfigManager.GetInstance().Shop.QueryArray((Config.ConfigShopItem item) =>
         {
-            return item.ProductId != result;
+            return item.ProductId == result;
         });
 
         foreach (Config.ConfigShopItem item in items)

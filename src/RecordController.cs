@@ -110,7 +110,7 @@ public class RecordController : MonoBehaviour
   {
     int copyId = DataManager.GetInstance().copy.copyId;
     List<int> m_copyIdArray = new List<int>();
-    List<Config.ConfigCopyItem> items = DataManager.GetInstance().copy.GetCopyItemList(m_cityId);
+    Config.ConfigCopyItem[] items = DataManager.GetInstance().copy.GetCopyItemList(m_cityId);
     foreach (var item in items)
     {
       m_totalLength += item.TotalLength;

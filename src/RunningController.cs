@@ -178,6 +178,12 @@ public class RunningController : MonoBehaviour, IPayController
 			GuideController guide = m_guide.GetComponent<GuideController>();
 			guide.promptext = Localization.GetInstance().GetText(66);
 			guide.starttext = Localization.GetInstance().GetText(71);
+			foreach (ButtonExtension button in mobileDialog.GetComponentsInChildren<ButtonExtension>(true))
+			{
+				string message = button.name == "Boost" ? "GUIDE_BOOST" : "GUIDE_BUTTON";
+				button.onDown.AddListener(delegate() { NotificationCenter.GetNotifictionCenter().Post(message); });
+				button.onUp.AddListener(delegate() { NotificationCenter.GetNotifictionCenter().Post("GUIDE_UP"); });
+			}
 		}
 		//Nitro
 		bool enableNitro = false;
@@ -843,6 +849,7 @@ public class RunningController : MonoBehaviour, IPayController
 	void SupplyBoost()
 	{
 		if(m_driveController.Demo() == false){
+			m_canvas.GetComponentInChildren<Supplycontroller>(true).BoostEmpty(true);
 		}
 	}
 

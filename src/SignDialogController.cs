@@ -31,7 +31,7 @@ public class SignDialogController : ViewController {
         Service.GetInstance().getSeverTime(delegate(long times)
         {
             
-            long time = 1484161200;
+            long time = times;
             if ((time - 57600) / 86400 - (signTime - 57600) / 86400 > 1)
             {
                 DataManager.GetInstance().user.signId = 1;

@@ -54,6 +54,7 @@ public class VehicleHitController : MonoBehaviour
 
     void OnJointBreak2D(Joint2D brokenJoint)
     {
+        NotificationCenter.GetNotifictionCenter().Post("HIT_ACCESSORIES", name);
         this.Invoke("DestroyAccessories", 3f);
     }
 

@@ -1,0 +1,7 @@
+/// <summary>
+/// PayController's delegate: told whether a purchase was paid.
+/// </summary>
+public interface IPayController
+{
+	void BuySecces(bool is_result);
+}

@@ -1,0 +1,6 @@
+public enum TerrainMaterialType
+{
+	FloorTerain,
+	FloorTerain2,
+	FloorTerain3
+}
