@@ -99,8 +99,16 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != null && t != stop && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(kFields))
 				{
-					if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					f.SetValue(dst, CloneValue(f.GetValue(src), map));
+					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+					object v = f.GetValue(src), d = f.GetValue(dst);
+					// As Unity's deserializer: an event the constructor made is filled in place and keeps its runtime listeners.
+					if (v is Events.UnityEventBase && d != null && d.GetType() == v.GetType() && !map.ContainsKey(v))
+					{
+						map[v] = d;
+						CopyFields(v, d, typeof(object), map);
+					}
+					else
+						f.SetValue(dst, CloneValue(v, map));
 				}
 		}
 
