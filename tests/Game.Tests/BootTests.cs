@@ -26,6 +26,7 @@ public class BootTests : GameTest
 		Host.Frame();
 		Assert.Equal("Loading", ActiveScene);
 		Assert.Equal(SystemInfo.deviceUniqueIdentifier, AppConfig.recordFileName);
+		Assert.True(Until(() => { lock (Server.Records) return Server.Records.Exists(r => r["user_id"] == SystemInfo.deviceUniqueIdentifier); }));
 	}
 
 	[Fact]

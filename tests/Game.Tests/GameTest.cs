@@ -2,8 +2,10 @@
 // fixture (Scenes/<name>.json, a road scene from Scenes/Road.json) as the scene loads.
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandardAssets.CrossPlatformInput;
@@ -72,6 +74,18 @@ public abstract class GameTest : IDisposable
 	{
 		Config.ConfigManager.GetInstance().localized = Localization.GetInstance().localizationCode;
 		Config.ConfigManager.GetInstance().Load();
+	}
+
+	// Frames until the condition holds, for answers that come over HTTP.
+	protected static bool Until(Func<bool> done)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		while (!done() && watch.ElapsedMilliseconds < 5000)
+		{
+			Host.Frame();
+			Thread.Sleep(1);
+		}
+		return done();
 	}
 
 	protected static string ActiveScene { get { return SceneManager.GetActiveScene().name; } }

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,15 +23,6 @@ public class GarageTests : GameTest
 
 	static Text TextAt(string path) { return GameObject.Find(path).GetComponent<Text>(); }
 	static bool Shown(string path) { GameObject o = GameObject.Find(path); return o != null && o.activeInHierarchy; }
-
-	// Frames until the condition holds, for answers that come over HTTP.
-	static bool Until(Func<bool> done)
-	{
-		Stopwatch watch = Stopwatch.StartNew();
-		while (!done() && watch.ElapsedMilliseconds < 5000)
-			Host.Frame();
-		return done();
-	}
 
 	static T Dialog<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>(); }
 

@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.CrossPlatformInput;
@@ -66,12 +64,6 @@ public abstract class RoadTest : GameTest
 		Axes(1);
 		Speed(20);
 		Host.Run(3f);
-	}
-
-	protected static void RunUntil(Func<bool> done)
-	{
-		Stopwatch watch = Stopwatch.StartNew();
-		while (!done() && watch.ElapsedMilliseconds < 5000) { Host.Frame(); Thread.Sleep(2); }
 	}
 
 	protected static string TextOf(string path)
@@ -369,7 +361,7 @@ public class RoadTests : RoadTest
 		Click("Supply");
 		Assert.Equal(Text(56), TextOf("MessageBox(Clone)/Background/Content"));
 		Click("MessageBox(Clone)/Background/Yes");
-		RunUntil(() => !Exists("Supply"));
+		Until(() => !Exists("Supply"));
 		Assert.False(Exists("Supply"));
 		Assert.Equal(3f, DriveController.vehicle.boost);
 		Assert.Equal(30f, GameObject.Find("Dial/Boost/Pointer").transform.rotation.eulerAngles.z, 1);
@@ -387,7 +379,7 @@ public class RoadTests : RoadTest
 		Speed(0);
 		Click("Supply");
 		Click("MessageBox(Clone)/Background/Yes");
-		RunUntil(() => Time.timeScale == 1f);
+		Until(() => Time.timeScale == 1f);
 		Host.Frame();
 		Assert.True(Exists("Supply"));
 		Assert.Equal(0f, DriveController.vehicle.boost);
