@@ -39,6 +39,7 @@ public abstract class GameTest : IDisposable
 	{
 		SceneManager.sceneLoaded -= OnSceneLoaded;
 		Host.Reset();
+		Directory.Delete(m_dataPath, true);
 	}
 
 	// A new process on the same machine: the engine and the game's singletons start again, the save folder stays.
