@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum Ferr2DT_FillMode { None, Closed, Skirt }
+public enum Ferr2DT_FillMode { Closed, Skirt }
 
 public class Ferr2D_Path : MonoBehaviour
 {

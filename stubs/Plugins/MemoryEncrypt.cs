@@ -8,10 +8,6 @@ namespace home.MemoryEncrypt
 		public int Key { get; set; }
 		public int Masked { get; set; }
 
-		public EncryptInt() : this(0)
-		{
-		}
-
 		public EncryptInt(int value)
 		{
 			Key = Random.Shared.Next();
@@ -38,10 +34,6 @@ namespace home.MemoryEncrypt
 	{
 		public long Key { get; set; }
 		public long Masked { get; set; }
-
-		public EncryptLong() : this(0)
-		{
-		}
 
 		public EncryptLong(long value)
 		{

@@ -63,18 +63,10 @@ namespace SimpleJSON
 			}
 		}
 
-		public JSONNode this[int index]
-		{
-			get { return index >= 0 && index < m_children.Count ? m_children[index] : s_missing; }
-		}
-
-		public int Count { get { return m_children.Count; } }
 		public IEnumerable<JSONNode> Children { get { return m_children; } }
-		public IEnumerable<string> Keys { get { return m_keys; } }
 		public string Value { get { return m_value; } }
 
 		public int AsInt { get { return (int)AsDouble; } }
-		public long AsLong { get { return (long)AsDouble; } }
 		public float AsFloat { get { return (float)AsDouble; } }
 
 		public double AsDouble
@@ -86,28 +78,9 @@ namespace SimpleJSON
 			}
 		}
 
-		public bool AsBool
-		{
-			get
-			{
-				bool b;
-				return bool.TryParse(m_value, out b) ? b : AsDouble != 0.0;
-			}
-		}
-
 		public override string ToString()
 		{
 			return m_json;
-		}
-
-		public static implicit operator string(JSONNode node)
-		{
-			return node == null ? null : node.m_value;
-		}
-
-		public static implicit operator JSONNode(string s)
-		{
-			return s == null ? null : JSON.Parse(JsonSerializer.Serialize(s));
 		}
 
 		public static bool operator ==(JSONNode a, object b)

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, easeOutExpo, easeInOutExpo }
+	public enum EaseType { easeOutExpo, easeInOutExpo }
 
 	private Vector3 m_from;
 	private Vector3 m_to;

@@ -8,10 +8,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		byte[] m_bytes;
-		public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { m_bytes = bytes; }
 		public string text { get { return Encoding.UTF8.GetString(m_bytes); } }
-		public byte[] bytes { get { return m_bytes; } }
 		public override string ToString() { return text; }
 	}
 
@@ -26,7 +24,6 @@ namespace UnityEngine
 			return new AssetBundle { m_folder = path, m_name = Path.GetFileName(path) };
 		}
 
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 		public Object LoadAsset(string name, Type type) { return PrefabLoader.LoadNamed(m_folder, name, type); }
 		public void Unload(bool unloadAllLoadedObjects) { }
@@ -36,7 +33,6 @@ namespace UnityEngine
 	{
 		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path, Type systemTypeInstance) { return PrefabLoader.LoadNamed(Root, path, systemTypeInstance); }
 		public static void UnloadUnusedAssets() { }

@@ -18,7 +18,7 @@ namespace UnityEngine
 	{
 		const BindingFlags kFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, ClonePose pose)
+		internal static Object Instantiate(Object original, ClonePose pose)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject srcGo = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
@@ -42,24 +42,8 @@ namespace UnityEngine
 			go.m_name = srcGo.m_name + "(Clone)";
 
 			Transform t = go.m_transform, st = srcGo.m_transform;
-			if (parent == null || worldPositionStays || pose != null)
-			{
-				t.m_localPosition = pose != null ? pose.position : st.position;
-				t.m_localRotation = pose != null ? pose.rotation : st.rotation;
-			}
-			if (parent != null)
-			{
-				if (worldPositionStays || pose != null)
-				{
-					Vector3 p = t.m_localPosition;
-					Quaternion r = t.m_localRotation;
-					t.m_parent = parent;
-					t.position = p;
-					t.rotation = r;
-				}
-				t.m_parent = parent;
-				parent.m_children.Add(t);
-			}
+			t.m_localPosition = pose != null ? pose.position : st.position;
+			t.m_localRotation = pose != null ? pose.rotation : st.rotation;
 			Engine.MakeLive(new[] { go });
 			return map[original] as Object;
 		}

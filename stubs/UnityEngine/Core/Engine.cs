@@ -212,7 +212,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { m_owner = owner, m_routine = routine };
+			Coroutine co = new Coroutine { m_owner = owner };
 			co.m_stack.Push(routine);
 			s_coroutines.Add(co);
 			Step(co);
@@ -269,12 +269,6 @@ namespace UnityEngine
 			return p == null || p.PropertyType != typeof(bool) || (bool)p.GetValue(w);
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in s_coroutines)
-				if (co.m_owner == (object)owner && (routine == null || co.m_routine == routine)) co.m_done = true;
-		}
-
 		static void StopCoroutines(GameObject go)
 		{
 			foreach (Coroutine co in s_coroutines)
@@ -290,12 +284,7 @@ namespace UnityEngine
 
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
-			s_invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_invokes.Exists(i => i.owner == (object)owner && (method == null || i.method == method));
+			s_invokes.RemoveAll(i => i.owner == (object)owner && i.method == method);
 		}
 
 		static void RunInvokes()
@@ -352,7 +341,6 @@ namespace UnityEngine
 			}
 
 			Time.frameCount++;
-			Time.unscaledDeltaTime = dt;
 			Time.s_realtime += dt;
 			float scaled = dt * Time.timeScale;
 			Time.time += scaled;

@@ -14,12 +14,7 @@ namespace UnityEngine
 		internal bool m_dontDestroy;
 		string m_tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false, typeof(Transform)) { }
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 
 		internal GameObject(string name, bool template, Type transformType)
 		{
@@ -67,8 +62,7 @@ namespace UnityEngine
 				return m_transform;
 			}
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new Type[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
+				if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			Component c = Engine.CreateComponent(this, type);
 			m_components.Add(c);
 			if (m_live) Engine.Wake(c as MonoBehaviour);
@@ -135,7 +129,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)

@@ -8,16 +8,13 @@ namespace UnityEngine
 
 	public class Object
 	{
-		static int s_nextId;
 		internal string m_name = "";
 		internal bool m_destroyed;
-		int m_id = ++s_nextId;
 
 		public string name { get { return GetName(); } set { SetName(value); } }
 		internal virtual string GetName() { return m_name; }
 		internal virtual void SetName(string value) { m_name = value; }
 
-		public int GetInstanceID() { return m_id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		static bool IsNull(Object o) { return (object)o == null || o.m_destroyed; }
@@ -29,32 +26,18 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false, null); }
+		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return Cloner.Instantiate(original, null, false, new ClonePose(position, rotation));
-		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Cloner.Instantiate(original, parent, false, new ClonePose(position, rotation));
-		}
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, false, null); }
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
-		{
-			return Cloner.Instantiate(original, parent, worldPositionStays, null);
+			return Cloner.Instantiate(original, new ClonePose(position, rotation));
 		}
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Instantiate((Object)original, position, rotation);
 		}
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent, worldPositionStays);
-		}
 
-		internal Object ShallowCopy() { Object o = (Object)MemberwiseClone(); o.m_id = ++s_nextId; return o; }
+		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (obj) Engine.Destroy(obj, t); }
@@ -90,18 +73,12 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type a, Type b, Type c) : this(a, b) { m_Type2 = c; }
 	}
 }

@@ -29,11 +29,8 @@ namespace UnityEngine
 			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -50,7 +47,6 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		public void Rotate(Vector3 eulerAngles) { m_localRotation = m_localRotation * Quaternion.Euler(eulerAngles); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
 		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
 		public Transform root { get { return m_parent == null ? this : m_parent.root; } }
@@ -79,7 +75,6 @@ namespace UnityEngine
 			Engine.Refresh(gameObject);
 		}
 
-		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			if (m_parent == null) return;
@@ -87,7 +82,6 @@ namespace UnityEngine
 			m_parent.m_children.Insert(Mathf.Clamp(index, 0, m_parent.m_children.Count), this);
 		}
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public Transform Find(string name)
 		{

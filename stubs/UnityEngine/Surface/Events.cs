@@ -29,22 +29,11 @@ namespace UnityEngine.Events
 			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
 		}
 
-		public void RemoveAllListeners()
-		{
-			m_Calls = null;
-		}
-
 		protected void AddCall(Delegate call)
 		{
 			if (m_Calls == null)
 				m_Calls = new List<Delegate>();
 			m_Calls.Add(call);
-		}
-
-		protected void RemoveCall(Delegate call)
-		{
-			if (m_Calls != null)
-				m_Calls.Remove(call);
 		}
 
 		// Runs the persistent calls and hands back a copy of the runtime listeners for the caller to run.
@@ -78,7 +67,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddCall(call); }
-		public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
 		public void Invoke()
 		{
@@ -91,7 +79,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 
 		public void Invoke(T0 arg0)
 		{
@@ -104,7 +91,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0, T1> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
 
 		public void Invoke(T0 arg0, T1 arg1)
 		{

@@ -1,6 +1,4 @@
 // Stand-in for Unity's 2D physics: data plus one plain rule (a Rigidbody2D moves by its velocity each fixed step); no solver.
-using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -59,8 +57,6 @@ namespace UnityEngine
 		public float friction = 0.4f;
 		public float bounciness;
 
-		public PhysicsMaterial2D() { }
-
 		public PhysicsMaterial2D(string name)
 		{
 			this.name = name;
@@ -72,19 +68,14 @@ namespace UnityEngine
 		public bool isTrigger;
 		public Vector2 offset;
 		public PhysicsMaterial2D sharedMaterial;
-
-		// The world axis-aligned box of the shape.
-		public virtual Bounds bounds
-		{
-			get { return Renderer.WorldBounds(transform, offset, Vector2.zero); }
-		}
 	}
 
 	public sealed class BoxCollider2D : Collider2D
 	{
 		public Vector2 size = Vector2.one;
 
-		public override Bounds bounds
+		// The world axis-aligned box of the shape.
+		public Bounds bounds
 		{
 			get { return Renderer.WorldBounds(transform, offset, size); }
 		}
@@ -93,21 +84,10 @@ namespace UnityEngine
 	public sealed class CircleCollider2D : Collider2D
 	{
 		public float radius = 0.5f;
-
-		public override Bounds bounds
-		{
-			get { return Renderer.WorldBounds(transform, offset, new Vector2(radius * 2f, radius * 2f)); }
-		}
 	}
 
 	public sealed class PolygonCollider2D : Collider2D
 	{
-		public Vector2[] points = new Vector2[0];
-
-		public override Bounds bounds
-		{
-			get { return Renderer.WorldBounds(transform, points, offset); }
-		}
 	}
 
 	// Made by the host when it delivers OnCollisionEnter2D and the like.
@@ -171,7 +151,6 @@ namespace UnityEngine
 	public sealed class HingeJoint2D : AnchoredJoint2D
 	{
 		public bool useMotor;
-		public JointMotor2D motor;
 		public bool useLimits;
 		public JointAngleLimits2D limits;
 	}
@@ -198,20 +177,9 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		static readonly HashSet<Tuple<Collider2D, Collider2D>> s_ignored = new HashSet<Tuple<Collider2D, Collider2D>>();
-
+		// No solver: there is nothing for an ignored pair to skip.
 		public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
 		{
-			s_ignored.Remove(Tuple.Create(collider2, collider1));
-			if (ignore)
-				s_ignored.Add(Tuple.Create(collider1, collider2));
-			else
-				s_ignored.Remove(Tuple.Create(collider1, collider2));
-		}
-
-		public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2)
-		{
-			return s_ignored.Contains(Tuple.Create(collider1, collider2)) || s_ignored.Contains(Tuple.Create(collider2, collider1));
 		}
 	}
 }

@@ -72,7 +72,7 @@ namespace UnityEngine
 		public virtual int height { get; protected set; }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3 }
 
 	public sealed class Texture2D : Texture
 	{
@@ -134,7 +134,6 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public float pixelsPerUnit { get; private set; }
 		public Bounds bounds { get; private set; }
 
 		Sprite()
@@ -145,7 +144,7 @@ namespace UnityEngine
 		{
 			Vector3 size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f);
 			Vector3 center = new Vector3((0.5f - pivot.x) * size.x, (0.5f - pivot.y) * size.y, 0f);
-			return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, bounds = new Bounds(center, size) };
+			return new Sprite { texture = texture, rect = rect, bounds = new Bounds(center, size) };
 		}
 	}
 

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public enum RenderMode { ScreenSpaceOverlay }
 
 	[RequireComponent(typeof(RectTransform))]
 	public sealed class Canvas : Behaviour
@@ -76,7 +76,7 @@ namespace UnityEngine.UI
 	[Serializable]
 	public struct Navigation
 	{
-		public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+		public enum Mode { None = 0, Automatic = 3 }
 
 		[SerializeField]
 		Mode m_Mode;
@@ -172,7 +172,7 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(Canvas))]
 	public class CanvasScaler : MonoBehaviour
 	{
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }
 
 		public ScaleMode uiScaleMode = ScaleMode.ConstantPixelSize;
 		public Vector2 referenceResolution = new Vector2(800, 600);

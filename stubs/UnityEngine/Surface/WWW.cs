@@ -40,20 +40,10 @@ namespace UnityEngine
 			m_isDone = true;
 		}
 
-		public bool isDone
-		{
-			get { return m_isDone; }
-		}
-
 		// Null when the request succeeded (or is not done yet).
 		public string error
 		{
 			get { return m_isDone ? m_error : null; }
-		}
-
-		public byte[] bytes
-		{
-			get { return m_isDone ? m_bytes : new byte[0]; }
 		}
 
 		public string text

@@ -13,27 +13,20 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+		public enum InputButton { Left = 0, Right = 1 }
 		public InputButton button { get; set; }
-		public Vector2 position { get; set; }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 
 	public abstract class UIBehaviour : MonoBehaviour
 	{
-		protected virtual void Awake() { }
-		protected virtual void OnEnable() { }
-		protected virtual void Start() { }
-		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
-		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
 
 	public class EventSystem : UIBehaviour
 	{
 		public static EventSystem current { get; set; }
-		protected override void OnEnable() { current = this; }
-		protected override void OnDisable() { if (current == this) current = null; }
+		void OnEnable() { current = this; }
+		void OnDisable() { if (current == this) current = null; }
 	}
 
 	public abstract class BaseInputModule : UIBehaviour { }

@@ -4,13 +4,11 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
+	public enum LoadSceneMode { Single = 0 }
 
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
-		public bool IsValid() { return name != null; }
 	}
 
 	public static class SceneManager
@@ -24,18 +22,11 @@ namespace UnityEngine.SceneManagement
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-		static Scene Make(int index) { return new Scene { name = s_buildScenes[index], buildIndex = index }; }
+		static Scene Make(int index) { return new Scene { name = s_buildScenes[index] }; }
 
 		public static Scene GetActiveScene() { return s_active; }
 
 		public static void LoadScene(string sceneName) { s_pending = sceneName; }
-		public static void LoadScene(int sceneBuildIndex)
-		{
-			if (sceneBuildIndex < 0 || sceneBuildIndex >= s_buildScenes.Count)
-				Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded");
-			else
-				s_pending = s_buildScenes[sceneBuildIndex];
-		}
 
 		internal static void LoadPending()
 		{
