@@ -62,10 +62,17 @@ namespace GameServer
 					return;
 				}
 				string body = Answer(context.Request);
-				context.Response.StatusCode = body == null ? 404 : 200;
 				byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
-				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-				context.Response.Close();
+				try
+				{
+					context.Response.StatusCode = body == null ? 404 : 200;
+					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					context.Response.Close();
+				}
+				catch (Exception)
+				{
+					// Stopped or hung up while replying: only this reply ends.
+				}
 			}
 		}
 

@@ -1,4 +1,5 @@
-// Stand-in for the Ferr2D terrain plug-in: a path of vertices and the terrain settings; no mesh is made.
+// Stand-in for the Ferr2D terrain plug-in: a path of vertices and the terrain settings; no mesh is drawn, the
+// MeshFilter's mesh only takes the path's bounds.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,6 +8,20 @@ public enum Ferr2DT_FillMode { Closed, Skirt }
 public class Ferr2D_Path : MonoBehaviour
 {
 	public List<Vector2> pathVerts = new List<Vector2>();
+
+	// Ferr2D keeps the mesh that it built from the path on the MeshFilter; here that mesh has the path's bounds.
+	void Awake()
+	{
+		MeshFilter filter = GetComponent<MeshFilter>();
+		if (filter == null || pathVerts.Count == 0) return;
+		Vector2 min = pathVerts[0], max = pathVerts[0];
+		foreach (Vector2 v in pathVerts)
+		{
+			min = new Vector2(Mathf.Min(min.x, v.x), Mathf.Min(min.y, v.y));
+			max = new Vector2(Mathf.Max(max.x, v.x), Mathf.Max(max.y, v.y));
+		}
+		filter.mesh.bounds = new Bounds((min + max) / 2, max - min);
+	}
 }
 
 public class Ferr2DT_TerrainMaterial : MonoBehaviour
