@@ -1,6 +1,8 @@
 // The start: does the engine's part for the game's first scenes and plays them as a person would.
-// It runs the stand-in game server on loopback, builds each scene's root objects from Scenes/<name>.json as the
-// scene loads, signs in as a guest, picks story mode and stops at the first road (or the Garage).
+// It runs the stand-in game server on loopback, builds each scene's root objects from Scenes/<name>.json (a road
+// scene from Scenes/Road.json) as the scene loads, signs in as a guest and picks story mode. A new player lands in
+// road 1000001, where it touches what the tutorial's guide asks for (its panel, Backward, Forward, Accelerate),
+// prints the guide's text after each touch, and stops once the guide hides.
 using System;
 using System.IO;
 using UnityEngine;
@@ -28,6 +30,14 @@ public static class Program
 			Touch("Canvas/Story");
 			Host.Frames(2);
 			Console.WriteLine("Now in scene " + SceneManager.GetActiveScene().name);
+			Guide();
+			Touch("MobilePanel(Clone)");
+			Guide();
+			foreach (string button in new[] { "Backward", "Forward", "Accelerate" })
+			{
+				Touch("MobileDialog(Clone)/" + button);
+				Guide();
+			}
 			return 0;
 		}
 	}
@@ -35,7 +45,7 @@ public static class Program
 	static void Open(string scene)
 	{
 		Console.WriteLine("Scene " + scene);
-		string file = Path.Combine(AppContext.BaseDirectory, "Scenes", scene + ".json");
+		string file = Path.Combine(AppContext.BaseDirectory, "Scenes", (char.IsDigit(scene[0]) ? "Road" : scene) + ".json");
 		if (File.Exists(file))
 			Host.BuildScene(File.ReadAllText(file));
 	}
@@ -50,6 +60,13 @@ public static class Program
 			Console.WriteLine("  loading " + Mathf.RoundToInt(slider.value * 100) + "%");
 		foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
 			Console.WriteLine("  button " + button.name + (button.interactable ? "" : " (locked)"));
+	}
+
+	// The tutorial's guide: its text while it shows.
+	static void Guide()
+	{
+		GameObject text = GameObject.Find("Guide(Clone)/StartText");
+		Console.WriteLine(text != null ? "  guide: " + text.GetComponent<Text>().text : "  the guide is hidden");
 	}
 
 	static void Touch(string path)

@@ -6,7 +6,7 @@ using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Road scenes (Fixtures/Road.json): the play rig, driving, zombies, boxes, the stage's end, menus, tutorial and sharing.
+// Road scenes (examples/Start/Scenes/Road.json): the play rig, driving, zombies, boxes, the stage's end, menus, tutorial and sharing.
 public abstract class RoadTest : GameTest
 {
 	// The save as the job needs it (eight runs: no tutorial), then the road.
