@@ -43,7 +43,8 @@ public class ButtonExtension : Button
         if (eventData.button != PointerEventData.InputButton.Left)
             return;
 
-        m_onUp.Invoke();
+        if (navigation.mode != Navigation.Mode.None)
+            m_onUp.Invoke();
         base.OnPointerUp(eventData);
     }
 

@@ -166,7 +166,7 @@ public class CompleteDialogController : MonoBehaviour
 		m_totalCash += Mathf.CeilToInt(cash);
 		UpdateTotalCash();
 		SetText("DistancesValue", string.Format(text1, totalDistance));
-		m_DistancesCash.text = string.Format("{0}", cash.ToString());
+		m_DistancesCash.text = string.Format("{0}", Mathf.CeilToInt(cash).ToString());
 	}
 	
 	/// <summary>

@@ -113,7 +113,7 @@ public class DataManager
 
         //copy
         m_copy.copyId = storageData.copyId;
-        m_copy.historyDistance = storageData.historyDistance;
+        m_copy.ClearHistoryDistance();
 
         //garage
         storageData.vehicles = m_garage.GetVehicles();

@@ -98,7 +98,7 @@ public class ResultDialogController : ViewController
     }
 
     m_totalCash += Mathf.CeilToInt(distanceCashF);
-    m_DistancesCash.text = distanceCashF.ToString();
+    m_DistancesCash.text = Mathf.CeilToInt(distanceCashF).ToString();
     UpdateTotalCash();
   }
 

@@ -12,7 +12,7 @@ public class RoadController : MonoBehaviour
   void Start()
   {
     m_rect.position = gameObject.transform.position;
-    m_rect.size = gameObject.GetComponent<MeshFilter>().mesh.bounds.size;
+    m_rect.size = gameObject.GetComponent<MeshFilter>().sharedMesh.bounds.size;
 
     gameObject.layer = kGroundLayer;
     InvokeRepeating("DestroyRoad", 1, 1);

@@ -672,7 +672,7 @@ public class RunningController : MonoBehaviour, IPayController
 					if (distance >= 0 && distance <= 4.0f)
 					{
 						float distanceY = Mathf.Abs(zombie.transform.position.y - DriveController.vehicle.position.y);
-						if (distanceY <= 0.5f)
+						if (distanceY <= 0.5f && m_driveController.bulletCount > 0)
 						{
 							zombie.ShootZombie();
 							m_driveController.bulletCount--;

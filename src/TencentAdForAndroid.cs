@@ -8,7 +8,7 @@ public class TencentAdForAndroid : MonoBehaviour {
 	public static TencentAdForAndroid GetInstance(){
 	if(s_instance == null)
         {
-            s_instance= new TencentAdForAndroid();
+            s_instance= new GameObject("TencentAdForAndroid").AddComponent<TencentAdForAndroid>();
         }
 	    return s_instance;
 	}

@@ -22,6 +22,7 @@ public class TestTerrainController : MonoBehaviour
         if (startGameObject == null)
         {
             Debug.LogError("错误：路段索引需要从0开始，且该索引路段需要设置StartPos用于设置车的初始位置");
+            enabled = false;
             return;
         }
 

@@ -155,7 +155,7 @@ public class ZombieController : MonoBehaviour {
 
 		// A running zombie can only die through the spin test, not the speed test.
 		if ( (coll.relativeVelocity.magnitude>m_breakForce && m_zombieState != GameDefine.ZombieState.Run) 
-			|| (coll.rigidbody != null  && coll.rigidbody.angularVelocity>m_breakAngularVelocity)) {
+			|| (coll.rigidbody != null  && Mathf.Abs(coll.rigidbody.angularVelocity)>m_breakAngularVelocity)) {
 			Dead(coll.transform.tag);
 		}
 		// The saw sound plays on every saw contact, whether or not the zombie died.

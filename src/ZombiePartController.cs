@@ -15,6 +15,7 @@ public class ZombiePartController : MonoBehaviour {
 	private bool m_enabledColliderToVehicle = true;
 
 	void Awake(){
+		m_joint = GetComponent<HingeJoint2D> ();
 		Rigidbody2D rigidBody = GetComponent<Rigidbody2D> ();
 		if (rigidBody != null) {
 

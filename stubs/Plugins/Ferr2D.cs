@@ -1,5 +1,5 @@
 // Stand-in for the Ferr2D terrain plug-in: a path of vertices and the terrain settings; no mesh is drawn, the
-// MeshFilter's mesh only takes the path's bounds.
+// MeshFilter's shared mesh only takes the path's bounds.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,7 +20,7 @@ public class Ferr2D_Path : MonoBehaviour
 			min = new Vector2(Mathf.Min(min.x, v.x), Mathf.Min(min.y, v.y));
 			max = new Vector2(Mathf.Max(max.x, v.x), Mathf.Max(max.y, v.y));
 		}
-		filter.mesh.bounds = new Bounds((min + max) / 2, max - min);
+		filter.sharedMesh = new Mesh { bounds = new Bounds((min + max) / 2, max - min) };
 	}
 }
 

@@ -95,6 +95,7 @@ public class AccountTests : GameTest
 		Assert.Equal(2, data.garage.GetVehicle(1).GetAccessoriesLevel(GameDefine.AccesoriesType.Engine));
 
 		data.ResetSave();
+		Assert.Equal(0f, data.copy.historyDistance);
 		Restart();
 		LoadConfig();
 		data = DataManager.GetInstance();

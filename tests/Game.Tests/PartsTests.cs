@@ -110,6 +110,12 @@ public class PartsTests : GameTest
 		AudioSource sound = button.GetComponentInChildren<AudioSource>();
 		Assert.True(sound != null && sound.clip.name == "button");
 
+		// With navigation off the button raises neither down nor up.
+		button.navigation = new Navigation { mode = Navigation.Mode.None };
+		Host.Click(button.gameObject);
+		Assert.Equal(2, events.Count);
+		button.navigation = Navigation.defaultNavigation;
+
 		button.interactable = false;
 		Host.PointerDown(button.gameObject);
 		Assert.Equal(2, events.Count);

@@ -193,6 +193,9 @@ public class RoadTests : RoadTest
 		Host.Frame();
 		Assert.True(pursuer == null);
 		Assert.Equal(2, Object.FindObjectsOfType<DestroyController>().Length);
+		// A ragdoll part's break force is its hinge joint's.
+		GameObject part = Host.Build("{\"name\": \"arm\", \"components\": [{\"type\": \"HingeJoint2D\", \"breakForce\": 700}, {\"type\": \"ZombiePartController\"}]}");
+		Assert.Equal(700f, part.GetComponent<ZombiePartController>().breakForce);
 
 		// At the hardest level zombies are cloned at random (none cloned in three tries: 1 in 260000).
 		bool cloned = false;

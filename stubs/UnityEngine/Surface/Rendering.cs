@@ -57,13 +57,7 @@ namespace UnityEngine
 
 	public sealed class MeshFilter : Component
 	{
-		Mesh m_Mesh;
-
-		public Mesh mesh
-		{
-			get { return m_Mesh != null ? m_Mesh : (m_Mesh = new Mesh()); }
-			set { m_Mesh = value; }
-		}
+		public Mesh sharedMesh { get; set; }
 	}
 
 	public class Texture : Object
