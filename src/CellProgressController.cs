@@ -77,7 +77,7 @@ public class CellProgressController : MonoBehaviour
 		{
 			return 0.0f;
 		}
-		float containerWidth = m_emptyImage.bounds.size.x * 100.0f * (float)cellCount + ((cellCount != 0) ? (kProductLevelImagePadding * (float)(cellCount - 1)) : 0.0f);
-		return ((float)cellIndex + 0.5f) * m_emptyImage.bounds.size.x * 100.0f + (float)cellIndex * kProductLevelImagePadding - containerWidth / 2.0f;
+		float containerWidth = m_emptyImage.bounds.size.x * 100.0f * cellCount + ((cellCount != 0) ? (kProductLevelImagePadding * (cellCount - 1)) : 0.0f);
+		return (cellIndex + 0.5f) * m_emptyImage.bounds.size.x * 100.0f + cellIndex * kProductLevelImagePadding - containerWidth / 2.0f;
 	}
 }

@@ -47,7 +47,7 @@ public class CopyData
                 // result is null when none matches.
                 m_copyItem = ConfigManager.GetInstance().Copy.Query(this.cityId, delegate(ConfigCopyItem item)
                                                                                  {
-                                                                                     return (int)item.CopyId == m_copyId;
+                                                                                     return item.CopyId == m_copyId;
                                                                                  });
             }
         }
@@ -85,7 +85,7 @@ public class CopyData
             // Without a config row the multiplier is 1, so coins stay unscaled.
             if (m_copyItem != null)
             {
-                return (float)m_copyItem.MoneyMultiRatio;
+                return m_copyItem.MoneyMultiRatio;
             }
 
             return 1;
@@ -105,7 +105,7 @@ public class CopyData
     {
         ConfigCopyItem item = ConfigManager.GetInstance().Copy.Query(cityId, delegate (ConfigCopyItem tmpItem)
                                                                               {
-                                                                                  return (int)tmpItem.CopyId == copyId;
+                                                                                  return tmpItem.CopyId == copyId;
                                                                               });
 
         return item;
@@ -123,13 +123,13 @@ public class CopyData
         ConfigCopyVehicleConsumeFuelItem item = ConfigManager.GetInstance().CopyVehicleConsumeFuel.Query(copyId, 
                                                 delegate (ConfigCopyVehicleConsumeFuelItem tmpItem)
                                                 {
-                                                    return (int)tmpItem.VehicleId == vehicleId;
+                                                    return tmpItem.VehicleId == vehicleId;
                                                 });
 
         // Without a row for this stage and vehicle pair, the ratio is 0.
         if (item != null)
         {
-            return (float)item.ConsumeFuelRatio;
+            return item.ConsumeFuelRatio;
         }
 
         return 0;

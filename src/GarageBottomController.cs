@@ -151,10 +151,10 @@ public class GarageBottomController : MonoBehaviour
     {
         var price = Config.ConfigManager.GetInstance().VehicleShop.Query(item =>
         {
-            return (int)item.VehicleId == m_vehicleId;
+            return item.VehicleId == m_vehicleId;
         });
 
-        int money = (int)price.Money;
+        int money = price.Money;
         m_price = money;
 
         Transform canvas = FindObjectOfType<Canvas>().transform;

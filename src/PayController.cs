@@ -208,7 +208,7 @@ public class PayController : MonoBehaviour {
         {
             if (item.ProductId == result)
             {
-                money = (int)item.Money;
+                money = item.Money;
             }
         }
         DataManager.GetInstance().user.money += money;

@@ -26,8 +26,8 @@ public class RecordController : MonoBehaviour
     m_city = m_line.Find("Finish/City").GetComponent<Text>();
     m_pattern = DataManager.GetInstance().user.pattern;
 
-    m_cityId = (int)DataManager.GetInstance().copy.cityId;
-    m_times = (int)DataManager.GetInstance().user.times;
+    m_cityId = DataManager.GetInstance().copy.cityId;
+    m_times = DataManager.GetInstance().user.times;
     SetRoadsLine();
   }
 
@@ -114,14 +114,14 @@ public class RecordController : MonoBehaviour
     foreach (var item in items)
     {
       m_totalLength += item.TotalLength;
-      m_copyIdArray.Add((int)item.CopyId);
+      m_copyIdArray.Add(item.CopyId);
 
-      if (copyId == (int)item.CopyId)
+      if (copyId == item.CopyId)
       {
         m_copyLength = item.TotalLength;
       }
 
-      if (copyId > (int)item.CopyId)
+      if (copyId > item.CopyId)
       {
         m_frontLengrh += item.TotalLength;
       }

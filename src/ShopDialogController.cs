@@ -25,7 +25,7 @@ public class ShopDialogController : ViewController, IPayController
 			if (i < 4) {
 				rectTransform.anchorMin = new Vector2 (0, 0.42f);
 				rectTransform.anchorMax = new Vector2 (0, 0.42f);
-				rectTransform.anchoredPosition3D = new Vector3 ((float)(110 + 168 * i), 0, 0);
+				rectTransform.anchoredPosition3D = new Vector3 (110 + 168 * i, 0, 0);
 			} else {
 				rectTransform.anchorMin = new Vector2 (1, 0.42f);
 				rectTransform.anchorMax = new Vector2 (1, 0.42f);
@@ -50,9 +50,9 @@ public class ShopDialogController : ViewController, IPayController
 	{
 		m_money = money;
 		Config.ConfigShopItem item = Config.ConfigManager.GetInstance().Shop.Query(id);
-		string text = Config.ConfigManager.GetInstance().ShopText.Query((int)(item.Desc)).Text;
+		string text = Config.ConfigManager.GetInstance().ShopText.Query(item.Desc).Text;
 		PayController.GetInstance().SetDelegate(this);
-		PayController.GetInstance().Pay(item.ProductId,((int)item.Price*10).ToString(),text);
+		PayController.GetInstance().Pay(item.ProductId,(item.Price*10).ToString(),text);
 	}
 
 

@@ -63,10 +63,10 @@ public class ShopProductItemController : MonoBehaviour
 				}
 				m_titleText.text = string.Format("+{0}",item.Money);
 				m_priceText.text = string.Format(Localization.GetInstance().GetText(20),item.Price);
-				m_descText.text = Localization.GetInstance().GetShopText ((int)(item.Desc));
+				m_descText.text = Localization.GetInstance().GetShopText (item.Desc);
 				m_iconImage.sprite = AssetLoader.LoadSprite (AssetFamily.ImageUI,item.Picture);
 				m_productId = value;
-				m_money = (int)item.Money;
+				m_money = item.Money;
 			}
 		}
 	}

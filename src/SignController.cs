@@ -65,9 +65,9 @@ public class SignController : MonoBehaviour
 				}
                
                 m_addmoney.text = string.Format("+{0}",item.Money);
-                m_dayText.text = Localization.GetInstance().GetShopText((int)(item.Desc));
+                m_dayText.text = Localization.GetInstance().GetShopText(item.Desc);
 				m_signId = value;
-				m_money = (int)item.Money;
+				m_money = item.Money;
 
 			}
 		}

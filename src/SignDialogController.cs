@@ -53,11 +53,11 @@ public class SignDialogController : ViewController {
                 if (i < 4)
                 {
 
-                    rectTransform.anchoredPosition3D = new Vector3((float)(-270 + 180 * i), 55, 0);
+                    rectTransform.anchoredPosition3D = new Vector3(-270 + 180 * i, 55, 0);
                 }
                 else
                 {
-                    rectTransform.anchoredPosition3D = new Vector3((float)(-180 + 180 * (i - 4)), -120, 0);
+                    rectTransform.anchoredPosition3D = new Vector3(-180 + 180 * (i - 4), -120, 0);
                 }
                 SignController controller = rectTransform.GetComponent<SignController>();
                 controller.signId = i + 1;
@@ -89,7 +89,7 @@ public class SignDialogController : ViewController {
         DataManager.GetInstance().Save();
         m_money = money;
         Config.ConfigSignItemItem item = Config.ConfigManager.GetInstance().SignItem.Query(id);
-        string text = Config.ConfigManager.GetInstance().ShopText.Query((int)(item.Desc)).Text;
+        string text = Config.ConfigManager.GetInstance().ShopText.Query(item.Desc).Text;
         DataManager.GetInstance().user.money += money;
         DataManager.GetInstance().Save();
         NotificationCenter.GetNotifictionCenter().Post("PAY_UPDATE_MONEY");
