@@ -148,7 +148,6 @@ public class CompleteDialogController : MonoBehaviour
 	public void SetDistances(float totalDistance)
 	{
 		string text1 = Localization.GetInstance().GetText(19);
-		string text2 = Localization.GetInstance().GetText(20);
 		float cash = 0.0f;
 		VehicleData vehicleData = DataManager.GetInstance().garage.selectedVehicle;
 		CopyData copyData = DataManager.GetInstance().copy;
@@ -176,7 +175,6 @@ public class CompleteDialogController : MonoBehaviour
 	public void SetZombiesHit(float zombiesHit)
 	{
 		string text1 = Localization.GetInstance().GetText(21);
-		string text2 = Localization.GetInstance().GetText(20);
 		int cash = 0;
 		VehicleData vehicleData = DataManager.GetInstance().garage.selectedVehicle;
 		CopyData copyData = DataManager.GetInstance().copy;
@@ -197,7 +195,6 @@ public class CompleteDialogController : MonoBehaviour
 	public void SetAverageSpeed(float speed)
 	{
 		string text1 = Localization.GetInstance().GetText(22);
-		string text2 = Localization.GetInstance().GetText(20);
 		speed = speed * 3.6f * 6;
 		int cash = 0;
 		VehicleData vehicleData = DataManager.GetInstance().garage.selectedVehicle;
@@ -216,7 +213,6 @@ public class CompleteDialogController : MonoBehaviour
 	/// </summary>
 	private void UpdateTotalCash()
 	{
-		string text = Localization.GetInstance().GetText(20);
 		m_TotalCashValue.text = string.Format("{0}", m_totalCash.ToString());
 	}
 	

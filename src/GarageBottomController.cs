@@ -154,8 +154,7 @@ public class GarageBottomController : MonoBehaviour
             return item.VehicleId == m_vehicleId;
         });
 
-        int money = price.Money;
-        m_price = money;
+        m_price = price.Money;
 
         Transform canvas = FindObjectOfType<Canvas>().transform;
         GameObject dialog = AssetLoader.LoadGameObject(AssetFamily.PrefabUI, "MessageBox");

@@ -45,8 +45,6 @@ public class GarageData
 	/// </summary>
 	public VehicleData GetDemoVehicle(int vehicleId)
 	{
-		VehicleData myCar = DataManager.GetInstance().garage.GetVehicle(vehicleId);
-		
 		Dictionary<GameDefine.AccesoriesType, int> accessoriesLevel = new Dictionary<GameDefine.AccesoriesType, int>();
 		
 		int engineMaxLevel = Config.ConfigManager.GetInstance().VehicleEngine.QueryArray(vehicleId).Length;

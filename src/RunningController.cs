@@ -428,8 +428,6 @@ public class RunningController : MonoBehaviour, IPayController
 						m_guide.transform.FindChild("PromptText").gameObject.SetActive(true);
 						m_driveController.Braking();
 
-						GuideController guide = m_guide.GetComponent<GuideController>();
-						
 						m_mobile.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(delegate() {
 							OnEndClick();
 						});

@@ -28,10 +28,9 @@ public class SignDialogController : ViewController {
 
     void Start () 
     {
-        Service.GetInstance().getSeverTime(delegate(long times)
+        Service.GetInstance().getSeverTime(delegate(long time)
         {
             
-            long time = times;
             if ((time - 57600) / 86400 - (signTime - 57600) / 86400 > 1)
             {
                 DataManager.GetInstance().user.signId = 1;

@@ -51,7 +51,7 @@ public class TestTerrainController : MonoBehaviour
             GameObject eventSystemGameObject = new GameObject("EventSystem");
             eventSystemGameObject.AddComponent<EventSystem>();
             eventSystemGameObject.AddComponent<StandaloneInputModule>();
-            TouchInputModule touchInputModule = eventSystemGameObject.AddComponent<TouchInputModule>();
+            eventSystemGameObject.AddComponent<TouchInputModule>();
         }
 
         //create mobile ui
