@@ -125,7 +125,7 @@ public class RunningController : MonoBehaviour, IPayController
 
 		m_recordController.SetRecord(Mathf.Max(DataManager.GetInstance().copy.historyDistance - m_vehicleStartPosition.x, 0) / 
 		                             ( m_roadsController.totalLength - m_vehicleStartPosition.x ) );
-		InvokeRepeating("ShowAdmireWord", 0.2f, 0.5f);
+		InvokeRepeating("ShowAdmireWord", 0.2f, kListenCrashBoxDeltaTime);
 		InvokeRepeating("ListenVehicleVelocity", 0.2f, kListenVehicleDeltaTime);
 		if (DriveController.vehicle.enableShoot) 
 		{
@@ -837,7 +837,7 @@ public class RunningController : MonoBehaviour, IPayController
 			m_state = GameState.EveryThingOK;
 			m_driveController.brake = false;
 			m_endingElapsedTime = 0;
-			InvokeRepeating("ShowAdmireWord", 0.2f, 0.5f);
+			InvokeRepeating("ShowAdmireWord", 0.2f, kListenCrashBoxDeltaTime);
 			InvokeRepeating("ListenVehicleVelocity", 0.2f, kListenVehicleDeltaTime);
 		}else{
 			CopyEnd();
