@@ -69,10 +69,10 @@ public class PayController : MonoBehaviour {
             getParams = activity.Call<string>("getPayInfo");
         }
 
-        JsonData t_jj = JsonMapper.ToObject(getParams);
+        JsonData payInfo = JsonMapper.ToObject(getParams);
 
-        getParams = "sessionId=" + t_jj["sessionId"] + "&sessionType=" + t_jj["sessionType"] + "&openId=" + t_jj["openId"]
-        + "&openKey=" + t_jj["openKey"] + "&payToken=" + t_jj["payToken"] + "&pf=" + t_jj["pf"] + "&pfkey=" + t_jj["pfKey"] + "&payItem=" + m_payItem + "&goodSmeta=" + WWW.EscapeURL(m_goodSmeta);
+        getParams = "sessionId=" + payInfo["sessionId"] + "&sessionType=" + payInfo["sessionType"] + "&openId=" + payInfo["openId"]
+        + "&openKey=" + payInfo["openKey"] + "&payToken=" + payInfo["payToken"] + "&pf=" + payInfo["pf"] + "&pfkey=" + payInfo["pfKey"] + "&payItem=" + m_payItem + "&goodSmeta=" + WWW.EscapeURL(m_goodSmeta);
 
         StartCoroutine(GET(AppConfig.serverUrl + "/user/init?" + getParams));
 
@@ -118,10 +118,10 @@ public class PayController : MonoBehaviour {
         else
         {
             Debug.Log("request ok");
-            JsonData obj_lt = LitJson.JsonMapper.ToObject(www.text);
-            if (int.Parse(obj_lt["code"].ToString()) != 0)
+            JsonData reply = LitJson.JsonMapper.ToObject(www.text);
+            if (int.Parse(reply["code"].ToString()) != 0)
             {
-                if (int.Parse(obj_lt["code"].ToString()) == 1018)
+                if (int.Parse(reply["code"].ToString()) == 1018)
                 {
                     ClosePanel();
                     GameObject msgBox = AssetLoader.LoadGameObject(AssetFamily.PrefabUI, "MessageBox");
@@ -138,8 +138,8 @@ public class PayController : MonoBehaviour {
                 }
                 else
                 {
-                    Debug.Log("ret is :" + obj_lt["result"]["ret"]);
-                    Debug.Log("error is :" + obj_lt["result"]["msg"]);
+                    Debug.Log("ret is :" + reply["result"]["ret"]);
+                    Debug.Log("error is :" + reply["result"]["msg"]);
                     if (m_getTimes < 3)
                     {
                         StartCoroutine(GET(url));
@@ -153,12 +153,12 @@ public class PayController : MonoBehaviour {
             }
             else
             {
-                m_token = obj_lt["result"]["token"].ToString();
-                Debug.Log("url_params is :" + obj_lt["result"]["url"]);
+                m_token = reply["result"]["token"].ToString();
+                Debug.Log("url_params is :" + reply["result"]["url"]);
                 using (AndroidJavaClass cls = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
                 using (AndroidJavaObject activity = cls.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
-                    activity.Call("pay", obj_lt["result"]["url"].ToString());
+                    activity.Call("pay", reply["result"]["url"].ToString());
                 }
             }
         }
@@ -185,8 +185,8 @@ public class PayController : MonoBehaviour {
         else
         {
             ClosePanel();
-            JsonData obj_lt = LitJson.JsonMapper.ToObject(www.text);
-            if (int.Parse(obj_lt["ret"].ToString()) == 0)
+            JsonData reply = LitJson.JsonMapper.ToObject(www.text);
+            if (int.Parse(reply["ret"].ToString()) == 0)
             {
                 m_delegate.BuySecces(true);
             }

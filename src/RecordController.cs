@@ -109,12 +109,12 @@ public class RecordController : MonoBehaviour
   private void SetRoadsLine()
   {
     int copyId = DataManager.GetInstance().copy.copyId;
-    List<int> m_copyIdArray = new List<int>();
+    List<int> copyIdArray = new List<int>();
     Config.ConfigCopyItem[] items = DataManager.GetInstance().copy.GetCopyItemList(m_cityId);
     foreach (var item in items)
     {
       m_totalLength += item.TotalLength;
-      m_copyIdArray.Add(item.CopyId);
+      copyIdArray.Add(item.CopyId);
 
       if (copyId == item.CopyId)
       {
@@ -126,8 +126,8 @@ public class RecordController : MonoBehaviour
         m_frontLengrh += item.TotalLength;
       }
     }
-    m_copyIdArray.Sort();
-    m_copyId = m_copyIdArray.ToArray();
+    copyIdArray.Sort();
+    m_copyId = copyIdArray.ToArray();
   }
 
   private void CreateIcon()

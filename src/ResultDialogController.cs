@@ -122,7 +122,7 @@ public class ResultDialogController : ViewController
   public void SetAverageSpeed(float speed)
   {
     string text = Localization.GetInstance().GetText(22);
-    float percent = speed * 3.6f * 6f;
+    float displaySpeed = speed * 3.6f * 6f;
     int speedCash = 0;
 
     VehicleData vehicle = DataManager.GetInstance().garage.selectedVehicle;
@@ -132,7 +132,7 @@ public class ResultDialogController : ViewController
       m_totalCash += speedCash;
     }
 
-    SetText("AverageSpeedValue", string.Format(text, percent));
+    SetText("AverageSpeedValue", string.Format(text, displaySpeed));
     m_AverageSpeedCash.text = speedCash.ToString();
     UpdateTotalCash();
   }

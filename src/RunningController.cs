@@ -216,17 +216,17 @@ public class RunningController : MonoBehaviour, IPayController
 		if (m_times == 3)
 		{
 			m_onUpclick++;
-			GameObject messageBox = GameObject.Find("MobileDialog(Clone)");
+			GameObject mobileDialog = GameObject.Find("MobileDialog(Clone)");
 			if (m_onUpclick == 1)
 			{
-				messageBox.transform.FindChild("Backward").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = false;
-				messageBox.transform.FindChild("Backward").GetComponent<UnityEngine.UI.Button>().enabled = false;
+				mobileDialog.transform.FindChild("Backward").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = false;
+				mobileDialog.transform.FindChild("Backward").GetComponent<UnityEngine.UI.Button>().enabled = false;
 				return;
 			}
 			if (m_onUpclick == 2)
 			{	
-				messageBox.transform.FindChild("Forward").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = false;
-				messageBox.transform.FindChild("Forward").GetComponent<UnityEngine.UI.Button>().enabled = false;
+				mobileDialog.transform.FindChild("Forward").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = false;
+				mobileDialog.transform.FindChild("Forward").GetComponent<UnityEngine.UI.Button>().enabled = false;
 				return;
 			}
 			if (m_onUpclick >= 3)
@@ -245,16 +245,16 @@ public class RunningController : MonoBehaviour, IPayController
 			GuideController guide = m_guide.GetComponent<GuideController>();
 			guide.promptext = Localization.GetInstance().GetText(66);
 			
-			GameObject messageBox = GameObject.Find("MobileDialog(Clone)");
+			GameObject mobileDialog = GameObject.Find("MobileDialog(Clone)");
 
-			Transform ring1 = messageBox.transform.FindChild("Backward/ring1");
-			Transform ring2 = messageBox.transform.FindChild("Forward/ring2");
-			Transform ring3 = messageBox.transform.FindChild("Accelerate/ring3");
-			Transform ring4 = messageBox.transform.FindChild("Boost/ring4");
-			Transform mark1 = messageBox.transform.FindChild("Backward/Mark");
-			Transform mark2 = messageBox.transform.FindChild("Forward/Mark");
-			Transform mark3 = messageBox.transform.FindChild("Accelerate/Mark");
-			Transform mark4 = messageBox.transform.FindChild("Boost/Mark");
+			Transform ring1 = mobileDialog.transform.FindChild("Backward/ring1");
+			Transform ring2 = mobileDialog.transform.FindChild("Forward/ring2");
+			Transform ring3 = mobileDialog.transform.FindChild("Accelerate/ring3");
+			Transform ring4 = mobileDialog.transform.FindChild("Boost/ring4");
+			Transform mark1 = mobileDialog.transform.FindChild("Backward/Mark");
+			Transform mark2 = mobileDialog.transform.FindChild("Forward/Mark");
+			Transform mark3 = mobileDialog.transform.FindChild("Accelerate/Mark");
+			Transform mark4 = mobileDialog.transform.FindChild("Boost/Mark");
 			
 			m_mobile.gameObject.SetActive(false);
 			
@@ -262,8 +262,8 @@ public class RunningController : MonoBehaviour, IPayController
 			{
 				ring1.gameObject.SetActive(true);
 				mark1.gameObject.SetActive(true);
-				messageBox.transform.FindChild("Backward").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
-				messageBox.transform.FindChild("Backward").GetComponent<UnityEngine.UI.Button>().enabled =true;
+				mobileDialog.transform.FindChild("Backward").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
+				mobileDialog.transform.FindChild("Backward").GetComponent<UnityEngine.UI.Button>().enabled =true;
 				
 				guide.starttext = Localization.GetInstance().GetText(72);
 				m_guide.transform.FindChild("PromptText").gameObject.SetActive(false);
@@ -283,8 +283,8 @@ public class RunningController : MonoBehaviour, IPayController
 				ring1.gameObject.SetActive(false);
 				mark2.gameObject.SetActive(true);
 				mark1.gameObject.SetActive(false);
-				messageBox.transform.FindChild("Forward").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
-				messageBox.transform.FindChild("Forward").GetComponent<UnityEngine.UI.Button>().enabled =true;
+				mobileDialog.transform.FindChild("Forward").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
+				mobileDialog.transform.FindChild("Forward").GetComponent<UnityEngine.UI.Button>().enabled =true;
 				
 				float x = ring2.transform.position.x;
 				float y = ring2.transform.position.y;
@@ -301,8 +301,8 @@ public class RunningController : MonoBehaviour, IPayController
 				ring2.gameObject.SetActive(false);
 				mark3.gameObject.SetActive(true);
 				mark2.gameObject.SetActive(false);
-				messageBox.transform.FindChild("Accelerate").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
-				messageBox.transform.FindChild("Accelerate").GetComponent<UnityEngine.UI.Button>().enabled =true;
+				mobileDialog.transform.FindChild("Accelerate").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
+				mobileDialog.transform.FindChild("Accelerate").GetComponent<UnityEngine.UI.Button>().enabled =true;
 				
 				float x = ring3.transform.position.x;
 				float y = ring3.transform.position.y;
@@ -317,10 +317,10 @@ public class RunningController : MonoBehaviour, IPayController
 			{
 				ring3.gameObject.SetActive(false);
 				mark3.gameObject.SetActive(false);
-				messageBox.transform.FindChild("Backward").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
-				messageBox.transform.FindChild("Backward").GetComponent<UnityEngine.UI.Button>().enabled =true;
-				messageBox.transform.FindChild("Forward").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
-				messageBox.transform.FindChild("Forward").GetComponent<UnityEngine.UI.Button>().enabled =true;
+				mobileDialog.transform.FindChild("Backward").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
+				mobileDialog.transform.FindChild("Backward").GetComponent<UnityEngine.UI.Button>().enabled =true;
+				mobileDialog.transform.FindChild("Forward").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
+				mobileDialog.transform.FindChild("Forward").GetComponent<UnityEngine.UI.Button>().enabled =true;
 				
 				float x = ring4.transform.position.x;
 				float y = ring4.transform.position.y;
@@ -337,17 +337,17 @@ public class RunningController : MonoBehaviour, IPayController
         buttonTimes++;
 		if (buttonTimes == 1)
 		{
-			GameObject messageBox = GameObject.Find("MobileDialog(Clone)");
+			GameObject mobileDialog = GameObject.Find("MobileDialog(Clone)");
 			
-			Transform ring4 = messageBox.transform.FindChild("Boost/ring4");
-			Transform mark4 = messageBox.transform.FindChild("Boost/Mark");
+			Transform ring4 = mobileDialog.transform.FindChild("Boost/ring4");
+			Transform mark4 = mobileDialog.transform.FindChild("Boost/Mark");
 			ring4.gameObject.SetActive(false);
 			mark4.gameObject.SetActive(false);
 			
 			m_driveController.brake = false;
 
-			messageBox.transform.FindChild("Accelerate").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = false;
-			messageBox.transform.FindChild("Accelerate").GetComponent<UnityEngine.UI.Button>().enabled = false;
+			mobileDialog.transform.FindChild("Accelerate").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = false;
+			mobileDialog.transform.FindChild("Accelerate").GetComponent<UnityEngine.UI.Button>().enabled = false;
 			
 			GuideController guide = m_guide.GetComponent<GuideController>();
 			guide.starttext = Localization.GetInstance().GetText(76);
@@ -405,12 +405,12 @@ public class RunningController : MonoBehaviour, IPayController
 					if (DriveController.vehicle.position.x >= m_roadsController.suspend)
 					{
 						m_guide.gameObject.SetActive(true);
-						GameObject messageBox = GameObject.Find("MobileDialog(Clone)");
-						messageBox.transform.FindChild("Boost/ring4").gameObject.SetActive(true);
-						messageBox.transform.FindChild("Boost/Mark").gameObject.SetActive(true);
+						GameObject mobileDialog = GameObject.Find("MobileDialog(Clone)");
+						mobileDialog.transform.FindChild("Boost/ring4").gameObject.SetActive(true);
+						mobileDialog.transform.FindChild("Boost/Mark").gameObject.SetActive(true);
 						
-						messageBox.transform.FindChild("Boost").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
-						messageBox.transform.FindChild("Boost").GetComponent<UnityEngine.UI.Button>().enabled = true;
+						mobileDialog.transform.FindChild("Boost").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
+						mobileDialog.transform.FindChild("Boost").GetComponent<UnityEngine.UI.Button>().enabled = true;
 						m_driveController.Braking();
 					}
 				}
@@ -431,9 +431,9 @@ public class RunningController : MonoBehaviour, IPayController
 						m_mobile.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(delegate() {
 							OnEndClick();
 						});
-						GameObject messageBox = GameObject.Find("MobileDialog(Clone)");
-						messageBox.transform.FindChild("Accelerate").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
-						messageBox.transform.FindChild("Accelerate").GetComponent<UnityEngine.UI.Button>().enabled = true;
+						GameObject mobileDialog = GameObject.Find("MobileDialog(Clone)");
+						mobileDialog.transform.FindChild("Accelerate").GetComponent<CrossPlatformInput.ButtonHandler>().enabled = true;
+						mobileDialog.transform.FindChild("Accelerate").GetComponent<UnityEngine.UI.Button>().enabled = true;
 						m_guide.transform.FindChild("Background").GetComponent<UnityEngine.UI.Image>().sprite = null;
 					}
 				}

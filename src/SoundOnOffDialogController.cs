@@ -38,9 +38,9 @@ public class SoundOnOffDialogController : ViewController
         string muiscLabel = Localization.GetInstance().GetText(14);
         string on = Localization.GetInstance().GetText(16);
         string off = Localization.GetInstance().GetText(17);
-        bool m_enabled = SoundManager.GetInstance().enabledBackgroundMuisc;
-        SoundManager.GetInstance().enabledBackgroundMuisc = !m_enabled;
-        m_muisc.transform.FindChild("Text").GetComponent<Text>().text = string.Format(muiscLabel, (!m_enabled ? on : off));
+        bool enabled = SoundManager.GetInstance().enabledBackgroundMuisc;
+        SoundManager.GetInstance().enabledBackgroundMuisc = !enabled;
+        m_muisc.transform.FindChild("Text").GetComponent<Text>().text = string.Format(muiscLabel, (!enabled ? on : off));
         
     }
 
@@ -49,8 +49,8 @@ public class SoundOnOffDialogController : ViewController
         string soundLabel = Localization.GetInstance().GetText(15);
         string on = Localization.GetInstance().GetText(16);
         string off = Localization.GetInstance().GetText(17);
-        bool m_enabled = SoundManager.GetInstance().enaledSoundEffect;
-        SoundManager.GetInstance().enaledSoundEffect = !m_enabled;
-        m_sound.transform.FindChild("Text").GetComponent<Text>().text = string.Format(soundLabel, (!m_enabled ? on : off));
+        bool enabled = SoundManager.GetInstance().enaledSoundEffect;
+        SoundManager.GetInstance().enaledSoundEffect = !enabled;
+        m_sound.transform.FindChild("Text").GetComponent<Text>().text = string.Format(soundLabel, (!enabled ? on : off));
     }
 }
