@@ -33,7 +33,7 @@ public class SystemSetDialogController : ViewController
         m_background = transform.FindChild("Background");
 		m_background.FindChild ("Resume").GetComponent<Button> ().onClick.AddListener (OnResumeButtonClicked);
 		m_background.FindChild ("Restart").GetComponent<Button> ().onClick.AddListener (OnRestartButtonClicked);
-        m_background.FindChild("Language").GetComponent<Button>().onClick.AddListener(OnThanksButtonClicked);
+        m_background.FindChild("Language").GetComponent<Button>().onClick.AddListener(OnLocalizationButtonClicked);
 
         string musicFormat = Localization.GetInstance().GetText(0xe);
         string soundFormat = Localization.GetInstance().GetText(15);
@@ -73,7 +73,7 @@ public class SystemSetDialogController : ViewController
         messageBox.onClick.AddListener(OnMessageBoxButtonClicked);
     }
 
-    private void OnThanksButtonClicked()
+    private void OnLocalizationButtonClicked()
     {
         GameObject localObj = AssetLoader.LoadGameObject(AssetFamily.PrefabUI, "LocalizationDialog");
         RectTransform localTransform = localObj.GetComponent<RectTransform>();

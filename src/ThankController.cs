@@ -7,10 +7,10 @@ public class ThankController : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        transform.FindChild("Esc").GetComponent<Button>().onClick.AddListener(OnSupplyButtonClicked);
+        transform.FindChild("Esc").GetComponent<Button>().onClick.AddListener(OnEscButtonClicked);
     }
 
-    private void OnSupplyButtonClicked()
+    private void OnEscButtonClicked()
     {
         DestroyObject(gameObject);
     }

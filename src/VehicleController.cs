@@ -34,7 +34,7 @@ public abstract class VehicleController : MonoBehaviour
     private float m_totalBoost = 1f;
     /// <summary> the velocity of the wheels</summary>
     private float m_wheelsVelocity;
-    private float m_wheelsClimbingVehicle;
+    private float m_wheelsClimbingVelocity;
     /// <summary> The force of accelerated propulsion</summary>
     private float m_boostForce;
     /// <summary> start driving audio </summary>
@@ -260,11 +260,11 @@ public abstract class VehicleController : MonoBehaviour
     {
         get
         {
-            return m_wheelsClimbingVehicle;
+            return m_wheelsClimbingVelocity;
         }
         set
         {
-            m_wheelsClimbingVehicle = value;
+            m_wheelsClimbingVelocity = value;
         }
     }
 
