@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 // Road scenes (examples/Start/Scenes/Road.json): the play rig, driving, zombies, boxes, the stage's end, menus, tutorial and sharing.
 public abstract class RoadTest : GameTest
 {
-	// The save as the job needs it (eight runs: no tutorial), then the road.
+	// The save as the test needs it (eight runs: no tutorial), then the road.
 	protected static DataManager StartRoad(Action<DataManager> setup = null)
 	{
 		LoadConfig();

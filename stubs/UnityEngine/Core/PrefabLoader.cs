@@ -1,5 +1,5 @@
 // Stand-in for Unity's asset import and scene/prefab deserialisation: builds objects from the JSON prefab format
-// (../shared/design.md, "The prefab format") and loads assets (prefab, sprite, clip, text) from files.
+// and loads assets (prefab, sprite, clip, text) from files.
 using System;
 using System.Collections;
 using System.Collections.Generic;
