@@ -147,7 +147,7 @@ public class CompleteDialogController : MonoBehaviour
 	/// <param name="totalDistance"></param>
 	public void SetDistances(float totalDistance)
 	{
-		string text1 = Localization.GetInstance().GetText(19);
+		string text = Localization.GetInstance().GetText(19);
 		float cash = 0.0f;
 		VehicleData vehicleData = DataManager.GetInstance().garage.selectedVehicle;
 		CopyData copyData = DataManager.GetInstance().copy;
@@ -164,7 +164,7 @@ public class CompleteDialogController : MonoBehaviour
 		}
 		m_totalCash += Mathf.CeilToInt(cash);
 		UpdateTotalCash();
-		SetText("DistancesValue", string.Format(text1, totalDistance));
+		SetText("DistancesValue", string.Format(text, totalDistance));
 		m_DistancesCash.text = string.Format("{0}", Mathf.CeilToInt(cash).ToString());
 	}
 	
@@ -174,7 +174,7 @@ public class CompleteDialogController : MonoBehaviour
 	/// <param name="zombiesHit"></param>
 	public void SetZombiesHit(float zombiesHit)
 	{
-		string text1 = Localization.GetInstance().GetText(21);
+		string text = Localization.GetInstance().GetText(21);
 		int cash = 0;
 		VehicleData vehicleData = DataManager.GetInstance().garage.selectedVehicle;
 		CopyData copyData = DataManager.GetInstance().copy;
@@ -183,7 +183,7 @@ public class CompleteDialogController : MonoBehaviour
 			cash = Mathf.CeilToInt(zombiesHit * 3 * vehicleData.moneyMultiRatio * copyData.moneyMultiRatio);
 			m_totalCash += cash;
 		}
-		SetText("ZombiesHitValue", string.Format(text1, zombiesHit));
+		SetText("ZombiesHitValue", string.Format(text, zombiesHit));
 		m_ZombiesHitCash.text = cash.ToString();
 		UpdateTotalCash();
 	}
@@ -194,7 +194,7 @@ public class CompleteDialogController : MonoBehaviour
 	/// <param name="speed"></param>
 	public void SetAverageSpeed(float speed)
 	{
-		string text1 = Localization.GetInstance().GetText(22);
+		string text = Localization.GetInstance().GetText(22);
 		speed = speed * 3.6f * 6;
 		int cash = 0;
 		VehicleData vehicleData = DataManager.GetInstance().garage.selectedVehicle;
@@ -203,7 +203,7 @@ public class CompleteDialogController : MonoBehaviour
 			cash = Mathf.CeilToInt(speed * vehicleData.moneyMultiRatio);
 			m_totalCash += cash;
 		}
-		SetText("AverageSpeedValue", string.Format(text1, speed));
+		SetText("AverageSpeedValue", string.Format(text, speed));
 		m_AverageSpeedCash.text = string.Format("{0}", cash.ToString());
 		UpdateTotalCash();
 	}
